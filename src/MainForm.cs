@@ -339,7 +339,7 @@ namespace TPCLDrvSetup
         /// null becomes an empty string, so the quoted argument is "" instead of throwing. Only
         /// double quotes are escaped.
         /// </summary>
-        private static string EscapeArgument(string value)
+        internal static string EscapeArgument(string value)
         {
             if (value == null)
                 return string.Empty;
