@@ -23,9 +23,10 @@ namespace TPCLDrvSetup
         private static readonly string PRODUCT_JP = "{DF85A0FB-329A-4DD4-B8F9-EDC10BB5297B}";
         /// <summary>
         /// Ends in a backslash so executable names can be appended directly. DoWork also makes this
-        /// folder the current directory before running the import tool.
+        /// folder the current directory before running the import tool. The INSTALLDIR environment
+        /// variable, when set, points it at another folder.
         /// </summary>
-        private static readonly string INSTALLDIR = @"C:\TEC_DRV\";
+        private static readonly string INSTALLDIR = System.Environment.GetEnvironmentVariable("INSTALLDIR") ?? @"C:\TEC_DRV\";
         /// <summary>
         /// This is a relative name, resolved against the current directory. That is why it is read
         /// before DoWork changes CurrentDirectory to INSTALLDIR.
