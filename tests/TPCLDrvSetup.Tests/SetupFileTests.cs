@@ -7,7 +7,7 @@ namespace TPCLDrvSetup.Tests
         [Fact]
         public void GoodFileIsReadAndTheInstallerStepStarts()
         {
-            string log = SetupRun.Run("<TPCLDrvSetup><Installer>Missing.exe</Installer><Printers/></TPCLDrvSetup>");
+            string log = new SetupRun(true).Run(SetupRun.Setup("", "Missing.exe"));
             Assert.Contains("XML read End", log);
             Assert.Contains("Installer:Missing.exe", log);
             Assert.DoesNotContain("XML read error", log);
@@ -18,10 +18,9 @@ namespace TPCLDrvSetup.Tests
         [InlineData("<TPCLDrvSetup><Installer>")]
         public void MissingOrMalformedFileEndsInError(string setupXml)
         {
-            string log = SetupRun.Run(setupXml);
+            string log = new SetupRun(true).Run(setupXml);
             Assert.Contains("XML read error", log);
-            Assert.Contains("Error Complete", log);
-            Assert.DoesNotContain("XML read End", log);
+            Assert.Equal("Error Complete", SetupRun.Outcome(log));
         }
     }
 }
