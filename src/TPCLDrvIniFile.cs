@@ -223,6 +223,8 @@ namespace TPCLDrvSetup
                 {
                     sec = subsection + manufer;
                 }
+                // The names after the first decorate it, e.g. TEC,NTamd64 gives [TEC.NTamd64].
+                subsection = manufacturers[0] + ".";
                 /* セクションがモデルと一致するものを取得 */
                 string[] values = this[sec, "\"" + model + "\""];
                 if (values != null)
