@@ -139,7 +139,7 @@ namespace TPCLDrvSetup
                 // install driver
                 var args = @"/o";
                 UpdateLog(new LogEventArgs("Start Process:" + conf.installer.FileName + " " + args));
-                var DriverInstaller = System.Diagnostics.Process.Start(conf.installer.FileName, args);
+                var DriverInstaller = System.Diagnostics.Process.Start(installerPath, args);
                 // The worker blocks until the installer exits. Any non-zero exit code is treated
                 // as failure.
                 DriverInstaller.WaitForExit();

@@ -23,6 +23,16 @@ namespace TPCLDrvSetup.Tests
         }
 
         [Fact]
+        public void InstallerBesideTheExeIsRunFromThere()
+        {
+            var run = new SetupRun(true);
+            File.Delete(Path.Combine(run.Folder, "DriverSetup.exe"));
+            string log = run.Run(SetupRun.Setup(""));
+            Assert.Contains("ExitCode:0", log);
+            Assert.Equal("Complete", SetupRun.Outcome(log));
+        }
+
+        [Fact]
         public void MissingOrFailingInstallerEndsInError()
         {
             var run = new SetupRun(true);
