@@ -31,8 +31,8 @@ namespace System.Management
 
     public class ManagementObject : IDisposable
     {
-        internal const string OperatingSystem = "Win32_OperatingSystem";
-        internal const string TCPIPPrinterPort = "Win32_TCPIPPrinterPort";
+        internal const string OperatingSystemClass = "Win32_OperatingSystem";
+        internal const string TCPIPPrinterPortClass = "Win32_TCPIPPrinterPort";
         internal const string PortsKey = @"SYSTEM\CurrentControlSet\Control\Print\Monitors\Standard TCP/IP Port\Ports";
 
         internal readonly string className;
@@ -54,7 +54,7 @@ namespace System.Management
         /// <summary>Commits a new Win32_TCPIPPrinterPort: its key is named after its Name.</summary>
         public void Put()
         {
-            if (className != TCPIPPrinterPort)
+            if (className != TCPIPPrinterPortClass)
                 throw new NotSupportedException("Put of " + className);
             using (RegistryKey port = Registry.LocalMachine.CreateSubKey(PortsKey + @"\" + this["Name"]))
             {
@@ -69,7 +69,7 @@ namespace System.Management
         internal static ManagementObjectCollection Instances(string className)
         {
             var list = new List<ManagementObject>();
-            if (className == OperatingSystem)
+            if (className == OperatingSystemClass)
             {
                 var os = new ManagementObject(className);
                 Version v = Environment.OSVersion.Version;
@@ -84,7 +84,7 @@ namespace System.Management
                 os.SetPropertyValue("OSArchitecture", Environment.Is64BitOperatingSystem ? "64-bit" : "32-bit");
                 list.Add(os);
             }
-            else if (className == TCPIPPrinterPort)
+            else if (className == TCPIPPrinterPortClass)
             {
                 using (RegistryKey ports = Registry.LocalMachine.OpenSubKey(PortsKey))
                 {
