@@ -233,7 +233,7 @@ namespace TPCLDrvSetup
                     {
                         /* USB HardwareID 取得*/
                         /*--formatがUSBPRINT\**\*,[general]の場合--*/
-                        Match match = Regex.Match(value, @"USBPRINT\\.*(,)");
+                        Match match = Regex.Match(value, @"USBPRINT\\.*?(,)");
                         if (!string.IsNullOrEmpty(match.Value))
                         {
                             return match.Value.TrimEnd(',');

@@ -18,9 +18,10 @@ namespace TPCLDrvSetup.Tests
         public void HardwareIdIsFoundInEitherFormatInDecoratedAndUndecoratedSections()
         {
             var ini = Read("[Manufacturer]\n\"TEC\"=TEC,NTamd64\n"
-                + "[TEC]\n\"Plain LP\"=PlainLP,USBPRINT\\PlainLP1234,PlainLP1234\n"
+                + "[TEC]\n\"Plain LP\"=PlainLP,USBPRINT\\PlainLP1234,PlainLP1234\n\"Compat LP\"=CompatLP,USBPRINT\\CompatLP5678,CompatLP5678,GenericLP\n"
                 + "[TEC.NTamd64]\n\"Vid LP\"=VidLP,USBPRINT\\VID_0E8C&PID_007A&TMSEL_28230528=28230528,general\n");
             Assert.Equal(@"USBPRINT\PlainLP1234", ini.GetUSBHardwareID("Plain LP"));
+            Assert.Equal(@"USBPRINT\CompatLP5678", ini.GetUSBHardwareID("Compat LP"));
             Assert.Equal(@"USBPRINT\VID_0E8C&PID_007A&TMSEL_28230528", ini.GetUSBHardwareID("Vid LP"));
             Assert.Equal("", ini.GetUSBHardwareID("Other LP"));
         }
