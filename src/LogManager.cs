@@ -46,7 +46,7 @@ namespace TPCLDrvSetup
                 //ファイル名とパス
                 filepath = sTargetFolder + Path.GetFileNameWithoutExtension(this.GetType().Assembly.Location) + ".log";
                 //ログエンコード
-                encode = Encoding.Default;
+                encode = enc;
                 //ログ有効状態
                 bEnable = false;
                 //ログファイル
