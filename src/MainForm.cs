@@ -460,7 +460,7 @@ namespace TPCLDrvSetup
             try
             {
                 XmlSerializer Serializer = new XmlSerializer(typeof(TPCLDrvSetup));
-                using (FileStream sr = new FileStream(sFileName, FileMode.Open))
+                using (FileStream sr = new FileStream(sFileName, FileMode.Open, FileAccess.Read))
                 {
                     conf = (TPCLDrvSetup)Serializer.Deserialize(sr);
                     sr.Close();

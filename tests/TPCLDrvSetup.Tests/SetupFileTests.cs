@@ -1,3 +1,4 @@
+using System.IO;
 using Xunit;
 
 namespace TPCLDrvSetup.Tests
@@ -7,10 +8,15 @@ namespace TPCLDrvSetup.Tests
         [Fact]
         public void GoodFileIsReadAndTheInstallerStepStarts()
         {
-            string log = new SetupRun(true).Run(SetupRun.Setup("", "Missing.exe"));
+            var run = new SetupRun(true);
+            string log = run.Run(SetupRun.Setup("", "Missing.exe"));
             Assert.Contains("XML read End", log);
             Assert.Contains("Installer:Missing.exe", log);
             Assert.DoesNotContain("XML read error", log);
+
+            // A file that only allows reading, such as one open in another reader, is read too.
+            using (File.OpenRead(Path.Combine(run.Folder, "TPCLDrvSetup.xml")))
+                Assert.Contains("XML read End", run.Run());
         }
 
         [Theory]

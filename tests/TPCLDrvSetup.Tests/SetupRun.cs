@@ -91,6 +91,12 @@ namespace TPCLDrvSetup.Tests
             File.Delete(Path.Combine(Folder, "TPCLDrvSetup.xml"));
             if (setupXml != null)
                 File.WriteAllText(Path.Combine(Folder, "TPCLDrvSetup.xml"), setupXml);
+            return Run();
+        }
+
+        /// <summary>Runs the program on the setup file already in the start folder.</summary>
+        internal string Run()
+        {
             Environment.CurrentDirectory = Folder;
 
             string log = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TPCLDrvSetup.log");
