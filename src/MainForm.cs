@@ -526,6 +526,7 @@ namespace TPCLDrvSetup
             }
             else if (e.Error != null)
             {
+                UpdateLog(new LogEventArgs(e.Error.Message));
                 UpdateLog(new LogEventArgs("Error Complete"));
             }
             else
