@@ -60,6 +60,7 @@ namespace System.Management
             {
                 foreach (var p in properties)
                     port.SetValue(p.Key, p.Value.ToString());
+                port.Flush();
             }
         }
 
