@@ -15,7 +15,10 @@ namespace TPCLDrvSetup.Tests
             Assert.Equal("Complete", SetupRun.Outcome(log));
 
             using (var key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Wow6432Node\Microsoft\Windows\CurrentVersion\Uninstall\LabelDriver"))
+            {
                 key.SetValue("ProductGuid", "{DF85A0FB-329A-4DD4-B8F9-EDC10BB5297B}");
+                key.Flush();
+            }
             log = run.Run(SetupRun.Setup(""));
             Assert.Contains("TPCL Printer Driver already installed.", log);
             Assert.DoesNotContain("Start Process:DriverSetup.exe", log);

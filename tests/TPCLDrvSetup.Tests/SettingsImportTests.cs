@@ -19,7 +19,10 @@ namespace TPCLDrvSetup.Tests
             string package = Directory.CreateDirectory(Path.Combine(run.Folder, "package")).FullName;
             File.Move(Path.Combine(run.Windir, "ssdal.exe"), Path.Combine(package, "ssdal.exe"));
             using (var key = Registry.LocalMachine.CreateSubKey(@"SYSTEM\CurrentControlSet\Control\Print\Printers\Shipping Label Printer\PrinterDriverData"))
+            {
                 key.SetValue("DriverPackage", package);
+                key.Flush();
+            }
             log = run.Run(SetupRun.Setup(SetupRun.LanPrinter));
             Assert.Contains("Start Process:" + package + @"\ssdal.exe" + Import, log);
             Assert.Equal("Complete", SetupRun.Outcome(log));

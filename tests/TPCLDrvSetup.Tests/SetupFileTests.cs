@@ -15,8 +15,10 @@ namespace TPCLDrvSetup.Tests
             Assert.DoesNotContain("XML read error", log);
 
             // A file that only allows reading, such as one open in another reader, is read too.
-            using (File.OpenRead(Path.Combine(run.Folder, "TPCLDrvSetup.xml")))
-                Assert.Contains("XML read End", run.Run());
+            string setup = Path.Combine(run.Folder, "TPCLDrvSetup.xml");
+            using (File.OpenRead(setup))
+            using (var form = new MainForm())
+                Assert.NotNull(form.ReadXmlDeserialize(setup));
         }
 
         [Theory]

@@ -1,34 +1,27 @@
 using System;
-using System.Collections.Concurrent;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Threading;
-using System.Windows.Forms;
 using Microsoft.Win32;
 using Xunit;
 
-// Every run changes the current folder and the environment of the whole process, so tests run one at a time.
+// Every test sets the environment of the whole process and shares the install folder, so tests run one at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace TPCLDrvSetup.Tests
 {
     /// <summary>
     /// A new machine for a test: a start folder holding the installer stand-in and Label.ini, the
-    /// stand-ins of stubs/ in INSTALLDIR and in a new windir, and an empty registry. Run starts the
-    /// program from the start folder as Program.Main does and returns what it added to the log file.
+    /// stand-ins of stubs/ in INSTALLDIR and in a new windir, and an empty registry. Run starts
+    /// TPCLDrvSetup.exe in the start folder and returns what it added to the log file.
     /// </summary>
     internal sealed class SetupRun
     {
         internal static readonly string Stubs = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../stubs"));
-        // MainForm reads INSTALLDIR once, so every test shares this folder and fills it anew.
+        // Every test shares this folder and fills it anew.
         internal static readonly string InstallDir = NewFolder() + "/";
         internal const string LanPrinter = "<Printer Model=\"Sample LP-100\" FriendlyName=\"Shipping Label Printer\" SettingFile=\"Label.ini\">"
             + "<PrinterPort Name=\"IP_127.0.0.1\" HostAddress=\"127.0.0.1\" PortNumber=\"9100\">LAN</PrinterPort></Printer>";
-
-        // Mono's WinForms posts BackgroundWorker completions to the first UI thread it saw, so
-        // every run uses this one thread, as a program's single UI thread would be.
-        private static readonly BlockingCollection<ManualResetEvent> runs = new BlockingCollection<ManualResetEvent>();
 
         internal readonly string Folder = NewFolder();
         internal readonly string Windir = NewFolder();
@@ -37,17 +30,6 @@ namespace TPCLDrvSetup.Tests
         {
             Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", NewFolder());
             Environment.SetEnvironmentVariable("INSTALLDIR", InstallDir);
-            var ui = new Thread(() =>
-            {
-                foreach (var done in runs.GetConsumingEnumerable())
-                {
-                    Application.Run(new MainForm());
-                    done.Set();
-                }
-            });
-            ui.IsBackground = true;
-            ui.SetApartmentState(ApartmentState.STA);
-            ui.Start();
         }
 
         internal SetupRun(bool importedDriver)
@@ -91,19 +73,18 @@ namespace TPCLDrvSetup.Tests
             File.Delete(Path.Combine(Folder, "TPCLDrvSetup.xml"));
             if (setupXml != null)
                 File.WriteAllText(Path.Combine(Folder, "TPCLDrvSetup.xml"), setupXml);
-            return Run();
-        }
-
-        /// <summary>Runs the program on the setup file already in the start folder.</summary>
-        internal string Run()
-        {
-            Environment.CurrentDirectory = Folder;
-
             string log = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TPCLDrvSetup.log");
             long start = File.Exists(log) ? new FileInfo(log).Length : 0;
-            var done = new ManualResetEvent(false);
-            runs.Add(done);
-            Assert.True(done.WaitOne(TimeSpan.FromSeconds(60)), "the window did not close");
+            var program = new ProcessStartInfo(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TPCLDrvSetup.exe"));
+            program.UseShellExecute = false;
+            program.WorkingDirectory = Folder;
+            using (var run = Process.Start(program))
+            {
+                bool closed = run.WaitForExit(60000);
+                if (!closed)
+                    run.Kill();
+                Assert.True(closed, "the window did not close");
+            }
 
             using (var fs = new FileStream(log, FileMode.Open, FileAccess.Read))
             {
