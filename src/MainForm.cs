@@ -280,7 +280,7 @@ namespace TPCLDrvSetup
                     }
                     // Each value is quoted, with inner double quotes escaped by a backslash. For
                     // example, the name My "A" becomes /name:"My \"A\"".
-                    var driverArgs = @"install /name:""" + EscapeArgument(p.FriendlyName) + @""" /model:""" + EscapeArgument(p.Model) + @""" /port:""" + EscapeArgument(p.Port.Name) + @"""";
+                    var driverArgs = DriverWizardArguments(p.FriendlyName, p.Model, p.Port.Name);
                     UpdateLog(new LogEventArgs("Start Process:" + DRIVERWIZARD_EXE + " " + driverArgs));
                     var DriverWizard = System.Diagnostics.Process.Start(DRIVERWIZARD_EXE, driverArgs);
                     DriverWizard.WaitForExit();
@@ -340,11 +340,19 @@ namespace TPCLDrvSetup
         /// null becomes an empty string, so the quoted argument is "" instead of throwing. Only
         /// double quotes are escaped.
         /// </summary>
-        internal static string EscapeArgument(string value)
+        private static string EscapeArgument(string value)
         {
             if (value == null)
                 return string.Empty;
             return value.Replace("\"", "\\\"");
+        }
+        /// <summary>
+        /// The DriverWizard arguments that add a printer, for the LAN port in DoWork and the USB
+        /// port in USBDetectForm.
+        /// </summary>
+        internal static string DriverWizardArguments(string name, string model, string port)
+        {
+            return @"install /name:""" + EscapeArgument(name) + @""" /model:""" + EscapeArgument(model) + @""" /port:""" + EscapeArgument(port) + @"""";
         }
         private bool CheckPrinterDriverName(string sPrinterName)
         {

@@ -73,7 +73,7 @@ namespace TPCLDrvSetup
                 UpdateLog("Not Found:" + Path.GetFileName(MainForm.DRIVERWIZARD_EXE));
                 return false;
             }
-            var driverArgs = @"install /name:""" + MainForm.EscapeArgument(PrinterFriendlyName) + @""" /model:""" + MainForm.EscapeArgument(PrinterModelName) + @""" /port:""" + MainForm.EscapeArgument(PortNumner) + @"""";
+            var driverArgs = MainForm.DriverWizardArguments(PrinterFriendlyName, PrinterModelName, PortNumner);
             UpdateLog("Start Process:" + MainForm.DRIVERWIZARD_EXE + " " + driverArgs);
             var DriverWizard = System.Diagnostics.Process.Start(MainForm.DRIVERWIZARD_EXE, driverArgs);
             DriverWizard.WaitForExit();
