@@ -252,7 +252,7 @@ namespace TPCLDrvSetup
                         UpdateLog(new LogEventArgs("Printer install error."));
                         throw new Exception();
                     }
-                    UpdateLog(new LogEventArgs(string.Format("Assigned port:{0}", f.PortNumner)));
+                    UpdateLog(new LogEventArgs(string.Format("Assigned port:{0}", f.PortNumber)));
                     UpdateLog(new LogEventArgs("USB PnP Install End"));
                 }
                 else

@@ -22,7 +22,7 @@ namespace TPCLDrvSetup
         /// <summary>
         /// The port assigned to the connected printer, e.g. USB001.
         /// </summary>
-        public string PortNumner { get; private set; }
+        public string PortNumber { get; private set; }
 
         public USBDetectForm()
         {
@@ -57,7 +57,7 @@ namespace TPCLDrvSetup
                     if (match.Success)
                     {
                         timer.Stop();
-                        PortNumner = match.Value.ToUpperInvariant();
+                        PortNumber = match.Value.ToUpperInvariant();
                         UpdateLog("USB device found:" + instance);
                         this.DialogResult = InstallPrinter() ? DialogResult.OK : DialogResult.No;
                         return;
@@ -73,7 +73,7 @@ namespace TPCLDrvSetup
                 UpdateLog("Not Found:" + Path.GetFileName(MainForm.DRIVERWIZARD_EXE));
                 return false;
             }
-            var driverArgs = MainForm.DriverWizardArguments(PrinterFriendlyName, PrinterModelName, PortNumner);
+            var driverArgs = MainForm.DriverWizardArguments(PrinterFriendlyName, PrinterModelName, PortNumber);
             UpdateLog("Start Process:" + MainForm.DRIVERWIZARD_EXE + " " + driverArgs);
             var DriverWizard = System.Diagnostics.Process.Start(MainForm.DRIVERWIZARD_EXE, driverArgs);
             DriverWizard.WaitForExit();
