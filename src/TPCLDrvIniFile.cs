@@ -215,13 +215,13 @@ namespace TPCLDrvSetup
 
             /* モデル取得 */
             string subsection = string.Empty;
-            foreach (string manufer in manufacturers)
+            foreach (string manufacturer in manufacturers)
             {
-                string sec = manufer;
+                string sec = manufacturer;
                 /* サブセクションの処理 */
                 if (!string.IsNullOrEmpty(subsection))
                 {
-                    sec = subsection + manufer;
+                    sec = subsection + manufacturer;
                 }
                 // The names after the first decorate it, e.g. TEC,NTamd64 gives [TEC.NTamd64].
                 subsection = manufacturers[0] + ".";
