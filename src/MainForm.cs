@@ -194,7 +194,7 @@ namespace TPCLDrvSetup
 
                 // The friendly name must match an installed printer exactly, including case. A
                 // match skips the whole printer, including its settings import.
-                if (CheckPrinterDriverName(p.FriendlyName))
+                if (CheckPrinterName(p.FriendlyName))
                 {
                     UpdateLog(new LogEventArgs(string.Format("{0} is already installed.", p.FriendlyName)));
                     continue;
@@ -354,11 +354,11 @@ namespace TPCLDrvSetup
         {
             return @"install /name:""" + EscapeArgument(name) + @""" /model:""" + EscapeArgument(model) + @""" /port:""" + EscapeArgument(port) + @"""";
         }
-        private bool CheckPrinterDriverName(string sPrinterName)
+        private bool CheckPrinterName(string sPrinterName)
         {
-            foreach (string sPrinters in PrinterSettings.InstalledPrinters)
+            foreach (string sPrinter in PrinterSettings.InstalledPrinters)
             {
-                if (sPrinters.Equals(sPrinterName))
+                if (sPrinter.Equals(sPrinterName))
                     return true;
             }
             return false;
