@@ -708,9 +708,9 @@ namespace TPCLDrvSetup
         /// DoWork passes the printer's friendly name here. A missing key returns an empty string
         /// and a missing value returns null; both make DoWork fall back to %windir%.
         /// </summary>
-        private string GetPackageDriverDirectory(string PrinterModelName)
+        private string GetPackageDriverDirectory(string PrinterName)
         {
-            string subKey = @"SYSTEM\CurrentControlSet\Control\Print\Printers\" + PrinterModelName + @"\PrinterDriverData";
+            string subKey = @"SYSTEM\CurrentControlSet\Control\Print\Printers\" + PrinterName + @"\PrinterDriverData";
             using (RegistryKey rk = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(subKey))
             {
                 if (rk == null)
