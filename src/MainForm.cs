@@ -322,11 +322,11 @@ namespace TPCLDrvSetup
                 var ssdalArgs = @"/p """ + EscapeArgument(p.FriendlyName) + @""" /q settings import """ + EscapeArgument(path) + @"""";
 
                 UpdateLog(new LogEventArgs("Start Process:" + ssdalPath + " " + ssdalArgs));
-                var Process = System.Diagnostics.Process.Start(ssdalPath, ssdalArgs);
-                Process.WaitForExit();
+                var SettingImport = System.Diagnostics.Process.Start(ssdalPath, ssdalArgs);
+                SettingImport.WaitForExit();
                 worker.ReportProgress(90);
-                UpdateLog(new LogEventArgs(string.Format("ExitCode:{0}", Process.ExitCode)));
-                if (Process.ExitCode != 0)
+                UpdateLog(new LogEventArgs(string.Format("ExitCode:{0}", SettingImport.ExitCode)));
+                if (SettingImport.ExitCode != 0)
                 {
                     UpdateLog(new LogEventArgs("Error:" + Path.GetFileName(ssdalPath)));
                     throw new Exception();
